@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.InteropServices;
-using ActivationKeyCode;
 using Microsoft.Win32;
 using Xunit;
 
