@@ -10,8 +10,9 @@ using Xunit;
 namespace ActivationKeyCode.Tests
 {
     /// <summary>
-    /// Gives each test its own first-install and program keys and puts the vendor's registry tree
-    /// back as it was afterwards, including the shared Serial key that the library writes to.
+    /// Starts each test from an empty vendor registry tree, as on a first install, with its own
+    /// first-install and program keys, and puts the tree back as it was afterwards, including the
+    /// shared Serial key that the library writes to.
     /// </summary>
     public abstract class RegistryTest : IDisposable
     {
@@ -19,6 +20,11 @@ namespace ActivationKeyCode.Tests
         const string Vendor = @"SOFTWARE\Melbelix Group";
         readonly string m_csRoot = Vendor + @"\Test_" + Guid.NewGuid().ToString("N");
         readonly Dictionary<string, Dictionary<string, object>> m_pBefore = Snapshot(Vendor);
+
+        protected RegistryTest()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(Vendor, false);
+        }
 
         protected string RegFirstInstall { get { return m_csRoot + @"\FirstInstall"; } }
         protected string RegProgram { get { return m_csRoot + @"\Program"; } }
