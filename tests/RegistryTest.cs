@@ -10,15 +10,14 @@ using Xunit;
 namespace ActivationKeyCode.Tests
 {
     /// <summary>
-    /// Starts each test from an empty vendor registry tree, as on a first install, with its own
-    /// first-install and program keys, and puts the tree back as it was afterwards, including the
-    /// shared Serial key that the library writes to.
+    /// Starts each test from an empty vendor registry tree, as on a first install, and puts the tree
+    /// back as it was afterwards, including the shared Serial key that the library writes to.
     /// </summary>
     public abstract class RegistryTest : IDisposable
     {
         protected const string CodProd = "TESTPROD";
         const string Vendor = @"SOFTWARE\Melbelix Group";
-        readonly string m_csRoot = Vendor + @"\Test_" + Guid.NewGuid().ToString("N");
+        const string Root = Vendor + @"\Test";
         readonly Dictionary<string, Dictionary<string, object>> m_pBefore = Snapshot(Vendor);
 
         protected RegistryTest()
@@ -26,8 +25,8 @@ namespace ActivationKeyCode.Tests
             Registry.CurrentUser.DeleteSubKeyTree(Vendor, false);
         }
 
-        protected string RegFirstInstall { get { return m_csRoot + @"\FirstInstall"; } }
-        protected string RegProgram { get { return m_csRoot + @"\Program"; } }
+        protected const string RegFirstInstall = Root + @"\FirstInstall";
+        protected const string RegProgram = Root + @"\Program";
         protected static long Today { get { return Convert.ToInt64(DateTime.Today.ToOADate()); } }
 
         protected static string Text(string csName)
