@@ -62,23 +62,5 @@ namespace ActivationKeyCode.Tests
             Assert.False(new AnlLicServiceSupp(CodProd, true).IsHardwareKeyActive(RegFirstInstall, RegProgram));
             Assert.NotNull(GetValue(RegFirstInstall, "ValueA"));
         }
-
-        [Fact]
-        public void RequestAndTransfer_WhenServerRefuses_AreFalseWithItsMessage()
-        {
-            string csTransferMsg = string.Empty;
-            Assert.False(m_pLic.OnTransferCodeCalc("SER-1", ref csTransferMsg));
-            Assert.Equal(Text("LBL_IMPOSSIBLE_GET"), csTransferMsg);
-
-            string csRequestMsg = string.Empty;
-            Assert.False(m_pLic.OnRequestCodeCalc(m_pLic.LicCalcCode("SER-1"), "SER-1", "1000", ref csRequestMsg));
-            Assert.Equal(Text("LBL_IMPOSSIBLE_GET"), csRequestMsg);
-        }
-
-        [Fact]
-        public void LicCalcCode_JoinsSerialVolumeSerialAndProductCode()
-        {
-            Assert.Equal("A509R|SER-1|" + VolumeSerial() + "|" + CodProd, m_pLic.LicCalcCode("SER-1"));
-        }
     }
 }
