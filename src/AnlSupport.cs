@@ -40,7 +40,7 @@ namespace ActivationKeyCode
             {
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
-                    using (System.IO.Stream itemAlfa = client.OpenRead("http://clients3.google.com/generate_204"))
+                    using (System.IO.Stream stream = client.OpenRead("http://clients3.google.com/generate_204"))
                     {
                         return true;
                     }
