@@ -310,7 +310,7 @@ namespace ActivationKeyCode
                 }
 
                 string csErrorCode = String.Empty;
-                var res = AfxExtractSubString(ref csErrorCode, csError, 2, '-');
+                AfxExtractSubString(ref csErrorCode, csError, 2, '-');
                 switch (Convert.ToInt32(csErrorCode))
                 {
                     case (int)LicUtility.LicService.eStatus.NO_ERROR:
