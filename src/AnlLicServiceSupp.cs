@@ -104,7 +104,6 @@ namespace ActivationKeyCode
                 int idxKey;
                 int Magic;
                 string AppoString = string.Empty;
-                int cKey;
                 int idxCipher,
                     lenKey;
                 int i, j, kC;
